@@ -177,7 +177,7 @@ public class Menu : MonoBehaviour
 
     public void Env3()
     {
-        if (PlayerPrefs.GetInt("Level3Lock") == 1)
+        if (PlayerPrefs.GetInt("Level3Lock") == 0)
         {
             PlayerPrefs.SetString("SelectedEnv", "04");
             Application.LoadLevel("PhysicsCar2");
