@@ -34,8 +34,7 @@ public static class Program
         switch (a[0])
         {
             case "toggle":
-                var toggle = GameObject.Find(a[1])?.GetComponent<Toggle>();
-                if (toggle != null)
+                if (GameObject.Find(a[1])?.GetComponent<Toggle>() is Toggle toggle)
                 {
                     toggle.isOn = !toggle.isOn;
                 }
@@ -77,6 +76,7 @@ public static class Program
         }
         Input.axes.Clear();
         Input.keys.Clear();
+        Input.held.Clear();
         Input.tap = null;
         Print();
     }

@@ -94,27 +94,22 @@ public static class Engine
     {
         var boxes = Colliders();
         var now = new HashSet<(Collider, Collider)>();
-        for (int i = 0; i < boxes.Count; i++)
+        foreach (var a in boxes)
         {
-            for (int j = i + 1; j < boxes.Count; j++)
+            foreach (var b in boxes.Where(b => b != a && Enumerable.Range(0, 3).All(k => Math.Abs(a.transform.position[k] - b.transform.position[k]) < (a.size[k] + b.size[k]) / 2)))
             {
-                var (a, b) = (boxes[i].transform.position, boxes[j].transform.position);
-                if (Enumerable.Range(0, 3).All(k => Math.Abs(a[k] - b[k]) < (boxes[i].size[k] + boxes[j].size[k]) / 2))
-                {
-                    now.Add((boxes[i], boxes[j]));
-                }
+                now.Add((a, b));
             }
         }
+        // Each pair is held both ways round, so each side hears of the other.
         foreach (var (a, b) in now.Except(contacts))
         {
             var trigger = a.isTrigger || b.isTrigger;
             SendAll(trigger ? "OnTriggerEnter" : "OnCollisionEnter", a.gameObject, trigger ? b : new Collision { collider = b });
-            SendAll(trigger ? "OnTriggerEnter" : "OnCollisionEnter", b.gameObject, trigger ? a : new Collision { collider = a });
         }
         foreach (var (a, b) in contacts.Except(now).Where(p => !p.Item1.isTrigger && !p.Item2.isTrigger))
         {
             SendAll("OnCollisionExit", a.gameObject, new Collision { collider = b });
-            SendAll("OnCollisionExit", b.gameObject, new Collision { collider = a });
         }
         contacts = now;
     }

@@ -15,7 +15,6 @@ public record struct Vector3(float x, float y, float z)
 public struct Quaternion
 {
     public Vector3 eulerAngles;
-    public static Quaternion identity => new Quaternion();
 
     public static Quaternion LookRotation(Vector3 f) =>
         new Quaternion { eulerAngles = new Vector3(-MathF.Atan2(f.y, MathF.Sqrt(f.x * f.x + f.z * f.z)), MathF.Atan2(f.x, f.z), 0) * (180 / MathF.PI) };
