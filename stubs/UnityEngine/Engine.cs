@@ -152,7 +152,6 @@ public class GameObject : Object
     public string tag = "Untagged";
     public Transform transform;
     internal List<Component> components = new();
-    bool active = true;
 
     public GameObject(string name)
     {
@@ -162,8 +161,8 @@ public class GameObject : Object
     }
 
     public GameObject gameObject => this;
-    public bool activeSelf => active;
-    public void SetActive(bool value) => active = value;
+    public bool activeSelf { get; private set; } = true;
+    public void SetActive(bool value) => activeSelf = value;
 
     public T AddComponent<T>() where T : Component, new()
     {
@@ -248,7 +247,7 @@ public class Transform : Component
     }
 
     public Transform FindChild(string n) => children.Find(c => c.name == n);
-    public void Rotate(Vector3 eulers) => localRotation.eulerAngles = localRotation.eulerAngles + eulers;
+    public void Rotate(Vector3 eulers) => localRotation.eulerAngles += eulers;
 }
 
 public class RectTransform : Component
