@@ -212,7 +212,7 @@ public class CarUserControl : MonoBehaviour
             PlayerPrefs.SetInt("Music", 0);
             // Example: 3 near misses, 60.4 s alive and 10 s fast give 300 + 80 + coins on top of
             // the distance.
-            Score = Score + NearMiss * 100 + (System.Convert.ToInt32(TimeDuration + SpeedTime * 2)) + CoinsCollected;
+            Score = (int)car.distanceCovered + NearMiss * 100 + (System.Convert.ToInt32(TimeDuration + SpeedTime * 2)) + CoinsCollected;
             // Integer division, so 1500 gives 100 cash and anything below 15 gives none.
             this.cash = Score/15;
             Buttons.SetActive(false);

@@ -50,6 +50,8 @@ public static class Engine
             t.act();
         }
         SendAll("LateUpdate");
+        // Unity: once to lay out, once to repaint.
+        SendAll("OnGUI");
         SendAll("OnGUI");
         Input.held = new HashSet<string>(Input.keys);
     }
