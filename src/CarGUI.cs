@@ -13,13 +13,11 @@ public class CarGUI : MonoBehaviour
 
     private void Update()
     {
-		// Velocity times 209 gives km/h and distance over 100 gives km; health is passed but
-		// unused by the format.
-		object[] thisDis = {car.velo*Multiplier,car.distanceCovered/100f,car.health};
-        
         Health.fillAmount = car.health / 100f;
         Htxt.text = "Health: " + car.health.ToString() + "%";
-        GetComponent<GUIText>().text = string.Format(speed, thisDis);
+		// Velocity times 209 gives km/h and distance over 100 gives km; health is passed but
+		// unused by the format.
+        GetComponent<GUIText>().text = string.Format(speed, car.velo*Multiplier, car.distanceCovered/100f, car.health);
         // Font scales with the shorter screen side: 1080 gives 54.
         GetComponent<GUIText>().fontSize = Mathf.Min(Screen.width, Screen.height) / 20;
     }
