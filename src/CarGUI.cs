@@ -5,7 +5,7 @@ using UnityEngine.UI;
 public class CarGUI : MonoBehaviour
 {
     private string speed = "{0:0} km/h \n \n{1:0.0} km";
-    private const float Multiplier = 209;
+    public const float Multiplier = 209;
     public UnityEngine.UI.Image Health;
     public UnityEngine.UI.Text Htxt;
     public TransformCarController car;

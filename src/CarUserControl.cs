@@ -69,8 +69,8 @@ public class CarUserControl : MonoBehaviour
         {
             this.gameObject.GetComponent<AudioSource>().mute = false;
         }
-        // 209 matches the display multiplier, so this counts time at 145 km/h or more as shown.
-        if (car.velo*209 >= 145)
+        // This counts time at 145 km/h or more as shown.
+        if (car.velo*CarGUI.Multiplier >= 145)
         {
             SpeedTime += Time.deltaTime;
         }
